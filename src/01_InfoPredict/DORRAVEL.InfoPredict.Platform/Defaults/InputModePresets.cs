@@ -1,0 +1,14 @@
+namespace DORRAVEL.InfoPredict.Platform
+{
+	public enum InputModePresets
+	{
+		FrontMicMode = 0,
+		RearMicMode,
+		TelecoilMode,
+		DdmMode,
+		McadmMode,
+		MixedMode,
+		DualMicMode,
+		DaiMode,
+	}
+}

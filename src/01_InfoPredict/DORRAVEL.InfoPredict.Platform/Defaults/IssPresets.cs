@@ -1,0 +1,10 @@
+namespace DORRAVEL.InfoPredict.Platform
+{
+	public enum IssPresets
+	{
+		Off,
+		Low,
+		Medium,
+		High,
+	}
+}

@@ -1,0 +1,9 @@
+namespace DORRAVEL.InfoPredict.Platform
+{
+	public enum OmniThreshold
+	{
+		SpeechInQuiet,
+		AllRounder,
+		SpeechInNoise,
+	}
+}

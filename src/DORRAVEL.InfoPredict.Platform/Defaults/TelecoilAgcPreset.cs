@@ -1,0 +1,8 @@
+namespace DORRAVEL.InfoPredict.Platform
+{
+	public enum TelecoilAGCPresets
+	{
+		Disabled,
+		Enabled
+	}
+}

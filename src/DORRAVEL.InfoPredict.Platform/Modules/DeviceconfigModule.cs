@@ -1,0 +1,10 @@
+namespace DORRAVEL.InfoPredict.Platform.Modules
+{
+	internal enum DeviceConfigModuleSupport
+	{
+		DeviceConfigModule,
+		DeviceConfigRechargeableBattery,
+		BatteryCheckIntervalDORRAVEL,
+		BatteryCheckIntervalZENVAREL,
+	}
+}

@@ -1,0 +1,66 @@
+namespace DORRAVEL.InfoPredict.Platform.MdaLayout
+{
+	internal enum MdaToken
+	{
+		clientNumber,
+		sideID,
+		orderType,
+		modelID,
+		hAStyle,
+		micType,
+		vcType,
+		ventSize,
+		tCoil,
+		dM,
+		ventType,
+		sAVPlugSize,
+		tubeType,
+		discrim,
+		fitType,
+		numChannels,
+		userExperience,
+		clientName,
+		serial,
+		manDate,
+		profile,
+		RECD,
+		HTL,
+		BCL,
+		ICL,
+		loudnessBalancingCounter,
+		ENRpresets,
+		LowBattInterval,
+		SPT,
+		MagicNumber,
+		UserGivenName,
+		ModelName,
+		ManufacturerName,
+		[System.Obsolete("Placeholder for a serialisation that supports SpeechPerceptionTest.Feature.Rhotacisation")]
+		SptExpansionPlaceholder,
+		RSLProgramNames,
+	}
+
+	internal enum RSLProgramId
+	{
+		Lucid,
+		Music,
+		Telephone,
+		Noisy,
+		Mild,
+		Telecoil,
+		Moderate,
+		BaseBoost,
+		Party,
+		WindNoise,
+		Custom,
+		Music2,
+		Max,
+		iPhone,
+		Everyday,
+		Quiet,
+		BackgroundNoise,
+		Theatre,
+		Streaming,
+		Unknown
+	}
+}
