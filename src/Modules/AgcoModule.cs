@@ -1,4 +1,3 @@
-using DORRAVEL.InfoPredict.Core;
 using DORRAVEL.InfoPredict.Defaults;
 using DORRAVEL.Models.Fitting;
 using DynamicHearing.Eulear.EulearApi;

@@ -1,4 +1,3 @@
-using DORRAVEL.InfoPredict.Core;
 using System;
 
 namespace DORRAVEL.InfoPredict.Platform

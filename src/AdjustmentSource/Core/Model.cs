@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using DORRAVEL.InfoPredict.Adjustment;
 using DORRAVEL.Models;
 using DORRAVEL.Models.Device;
 using DORRAVEL.Models.Fitting;
 using DynamicHearing.Eulear.EulearApi;
 using DynamicHearing.Eulear.EulearApi.PropertyItems;
+using PropertyItemIds = DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds;
 
 namespace DORRAVEL.InfoPredict.Platform
 {

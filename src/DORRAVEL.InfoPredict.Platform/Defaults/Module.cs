@@ -4,7 +4,7 @@ using System.Linq;
 using DORRAVEL.Models.Fitting;
 using DORRAVEL.InfoPredict.Platform;
 using DORRAVEL.InfoPredict.Platform.Modules;
-using DynamicHearing.Eulear;
+using EulearApi = DynamicHearing.Eulear.EulearApi;
 
 namespace DORRAVEL.InfoPredict.Defaults
 {

@@ -1,4 +1,3 @@
-using DORRAVEL.InfoPredict.Core.LiteDb;
 using System;
 using System.Collections.Generic;
 using System.Linq;

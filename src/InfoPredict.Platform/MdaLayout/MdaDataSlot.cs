@@ -11,12 +11,12 @@ namespace DORRAVEL.InfoPredict.Platform.MdaLayout
     [System.Diagnostics.DebuggerDisplay("Offset: {OffsetBytes} LengthBytes: {LengthBytes}")]
     internal struct MdaDataSlot
     {
-        public static MdaDataSlot For8BitWord(int offset, int length)
+        public static MdaDataSlot For8BitWord(int offset, int length = 1)
         {
             return new MdaDataSlot(offset, length);
         }
 
-        public static MdaDataSlot For16BitWord(int offset, int length)
+        public static MdaDataSlot For16BitWord(int offset, int length = 1)
         {
             return new MdaDataSlot(offset * 2, length * 2);
         }

@@ -1,5 +1,4 @@
 using DORRAVEL.InfoPredict.Defaults;
-using DORRAVEL.InfoPredict.Platform.DefaultsCoverters.RawCoverters;
 using DORRAVEL.Models.Device;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using DORRAVEL.Models.Fitting;
-using DynamicHearing.Eulear;
+using EulearApi = DynamicHearing.Eulear.EulearApi;
 
 namespace DORRAVEL.InfoPredict.Defaults
 {

@@ -271,7 +271,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
         {
             get
             {
-                return Model.MarketingModel != MarketingModelIds.Harmony;
+                return Model.MarketingModel != MarketingModel.Harmony;
             }
         }
 
@@ -296,7 +296,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
             get
             {
                 return (Model.DorravelCode == DorravelModelCode.Spirit && Model.FirmwareVersion >= Four_One_Eight) ||
-                    Model.MarketingModel == MarketingModelIds.Harmony;
+                    Model.MarketingModel == MarketingModel.Harmony;
             }
         }
 
@@ -343,7 +343,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
                         {
                             preset = InputModePresets.FrontMicMode;
                         }
-                        else if (Model.Manufacturer == Manufacturer.PhonakSoláris && Model.MarketingModel != MarketingModelIds.Harmony)
+                        else if (Model.Manufacturer == Manufacturer.PhonakSoláris && Model.MarketingModel != MarketingModel.Harmony)
                         {
                             preset = InputModePresets.DdmMode;
                         }

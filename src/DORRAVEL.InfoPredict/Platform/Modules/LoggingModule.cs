@@ -1,10 +1,8 @@
 using DORRAVEL.InfoPredict.Defaults;
-using DORRAVEL.InfoPredict.Platform.DefaultsCoverters.RawCoverters;
 using System.Collections.Generic;
 using System.Linq;
 
 using DynamicHearing.Eulear.EulearApi;
-using DynamicHearing.Eulear.EulearApi.Support.Default;
 using DORRAVEL.Models.Device;
 
 namespace DORRAVEL.InfoPredict.Platform.Modules
@@ -24,7 +22,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
             {
                 yield return LoggingModuleSupport.LoggingModuleEzairo;
 
-                if (this.Model.Manufacturer == Manufacturer.Unitron || this.Model.MarketingModel == MarketingModelCode.HT91590)
+                if (this.Model.Manufacturer == Manufacturer.Unitron || this.Model.MarketingModel == MarketingModel.HT91590)
                 {
                     yield return LoggingModuleSupport.LoggingModuleZENVAREL;
 
@@ -35,7 +33,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
         }
 
         private bool SupportOmniDirectionalLogging
-            => Model.Manufacturer == Manufacturer.Unitron && Model.MarketingModel != MarketingModelCode.HT91590;
+            => Model.Manufacturer == Manufacturer.Unitron && Model.MarketingModel != MarketingModel.HT91590;
 
         public IEnumerable<KeyValuePair<string, string>> Defaults
         {

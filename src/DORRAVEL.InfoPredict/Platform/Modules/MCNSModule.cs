@@ -1,11 +1,9 @@
 using DORRAVEL.InfoPredict.Defaults;
-using DORRAVEL.InfoPredict.Platform.DefaultsCoverters.RawCoverters;
 using DORRAVEL.Models.Device;
 using DORRAVEL.Models.Fitting;
 using System.Collections.Generic;
 
 using DynamicHearing.Eulear.EulearApi;
-using DynamicHearing.Eulear.EulearApi.Support.Default;
 
 namespace DORRAVEL.InfoPredict.Platform.Modules
 {

@@ -11,7 +11,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
         {
         }
 
-        private bool IsMfiWirelessModel => this.Model.MarketingModel == MarketingModelCode.HT91590;
+        private bool IsMfiWirelessModel => this.Model.MarketingModel == MarketingModel.HT91590;
 
         public IEnumerable<KeyValuePair<string, string>> Defaults
         {

@@ -1,5 +1,4 @@
 using DORRAVEL.InfoPredict.Defaults;
-using DORRAVEL.InfoPredict.Platform.DefaultsCoverters.RawCoverters;
 using DORRAVEL.Models.Device;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,7 +21,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
         {
             yield return ProgramsModuleSupport.ProgramsModule;
 
-            if (this.Model.MarketingModel == MarketingModelCode.HT91590)
+            if (this.Model.MarketingModel == MarketingModel.HT91590)
                 yield return ProgramsModuleSupport.StartupDelay2;
             else
                 yield return ProgramsModuleSupport.StartupDelay0;

@@ -9,7 +9,6 @@ using DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.TelecoilAGC;
 
 using DORRAVEL.Eulear.PropertyItems;
 using DORRAVEL.InfoPredict.Defaults;
-using DORRAVEL.InfoPredict.Platform.DefaultsCoverters.RawCoverters;
 
 namespace DORRAVEL.InfoPredict.Platform.Modules
 {
@@ -23,7 +22,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
         public override bool IsModuleSupported
             => this.Model.DspPlatform == HearingAidPlatform.Ezairo
             && this.Model.Manufacturer == Manufacturer.Siemens
-            && this.Model.MarketingModel != MarketingModelCode.HT91590;
+            && this.Model.MarketingModel != MarketingModel.HT91590;
 
         internal bool IsEnabledForModel => IsModuleSupported && this.Model.DorravelCode != DorravelModelCode.Insio_2400;
 

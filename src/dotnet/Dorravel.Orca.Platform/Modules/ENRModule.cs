@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DORRAVEL.Eulear.PropertyItems;
 using DORRAVEL.InfoPredict.Defaults;
-using DORRAVEL.InfoPredict.Models;
 using DORRAVEL.Models.Device;
 using DORRAVEL.Models.Fitting;
 using DynamicHearing.Eulear.EulearApi;
@@ -110,9 +109,9 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
                 if ( program == ProgramCode.NoiseReduction )
                 {
                     // the armaris and opus do want a special treatment for this case
-                    if ( Model.MarketingModel == DorravelMarketingModelCode.ArmarisBtHp ||
-                         Model.MarketingModel == DorravelMarketingModelCode.OpusBtHp ||
-                         Model.MarketingModel == DorravelMarketingModelCode.ArmarisBtDedicated )
+                    if ( Model.MarketingModel == MarketingModel.ArmarisBtHp ||
+                         Model.MarketingModel == MarketingModel.OpusBtHp ||
+                         Model.MarketingModel == MarketingModel.ArmarisBtDedicated )
                     {
                         yield return EnrModuleSupport.EnrNoiseThresholdNoiseProgramOpusFacett;
                         yield break;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DORRAVEL.Eulear.PropertyItems;
 using DORRAVEL.InfoPredict.Defaults;
-using DORRAVEL.InfoPredict.Models;
 using DORRAVEL.Models.Device;
 using DORRAVEL.Models.Fitting;
 using DynamicHearing.Eulear.EulearApi;
@@ -46,7 +45,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
             ( ( Model.DorravelCode == DorravelModelCode.BoxhornDirect && Model.FirmwareVersion >= Three_One_Sixteen ) ||
               ( Model.DorravelCode == DorravelModelCode.Hannibal && Model.FirmwareVersion >= Four_One_Seven ) ||
               Model.DorravelCode == DorravelModelCode.Ezairo ||
-              Model.MarketingModel == DorravelMarketingModelCode.ArmarisBtDedicated );
+              Model.MarketingModel == MarketingModel.ArmarisBtDedicated );
 
         private static FeedbackReductionSupport GetDfbcModeSupportInfo( DfbcPresets preset )
         {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DORRAVEL.Eulear.PropertyItems;
 using DORRAVEL.InfoPredict.Defaults;
-using DORRAVEL.InfoPredict.Models;
 using DORRAVEL.Models.Device;
 using DynamicHearing.Eulear.EulearApi;
 
@@ -28,16 +27,16 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
                     yield return GlobalModuleSupport.StandByModule;
                     yield return GlobalModuleSupport.TelecoilSensitivity20;
                 }
-                else if ( Model.MarketingModel == DorravelMarketingModelCode.ArmarisBtDedicated )
+                else if ( Model.MarketingModel == MarketingModel.ArmarisBtDedicated )
                     yield return GlobalModuleSupport.StandByModule;
                 else if ( Model.Manufacturer == Manufacturer.DORRAVEL )
                 {
                     yield return GlobalModuleSupport.PowerInModule;
-                    if ( Model.MarketingModel == DorravelMarketingModelCode.ArmarisBtHp )
+                    if ( Model.MarketingModel == MarketingModel.ArmarisBtHp )
                         yield return GlobalModuleSupport.TelecoilCalibrationGain20;
-                    else if ( Model.MarketingModel == DorravelMarketingModelCode.OpusBtHp )
+                    else if ( Model.MarketingModel == MarketingModel.OpusBtHp )
                         yield return GlobalModuleSupport.TelecoilCalibrationGain26;
-                    else if ( Model.MarketingModel == DorravelMarketingModelCode.MotionBtDedicated )
+                    else if ( Model.MarketingModel == MarketingModel.MotionBtDedicated )
                         yield return GlobalModuleSupport.TelecoilCalibrationGain22;
                 }
             }

@@ -1,4 +1,3 @@
-using DORRAVEL.InfoPredict.Platform.MdaLayout.Extensions;
 using DORRAVEL.Models.Device;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using DORRAVEL.InfoPredict.Platform.MdaLayout.Extensions;
-using DORRAVEL.Models.Common;
 using DORRAVEL.Models.Device;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,3 @@
-using DORRAVEL.InfoPredict.Core.OPRAH;
-using DORRAVEL.InfoPredict.Platform.MdaLayout.Extensions;
 using DORRAVEL.Models.Audiology;
 using DORRAVEL.Models.Device;
 using System;

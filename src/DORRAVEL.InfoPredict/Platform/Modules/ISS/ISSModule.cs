@@ -1,6 +1,5 @@
 using DORRAVEL.Eulear.PropertyItems;
 using DORRAVEL.InfoPredict.Defaults;
-using DORRAVEL.InfoPredict.Platform.DefaultsCoverters.RawCoverters;
 using DORRAVEL.Models.Fitting;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using System.Linq;
 using DynamicHearing.Eulear.EulearApi;
 using DynamicHearing.Eulear.EulearApi.PropertyItems;
 using DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.ISS;
-using DynamicHearing.Eulear.EulearApi.Support.Default;
 
 namespace DORRAVEL.InfoPredict.Platform.Modules
 {

@@ -1,0 +1,16 @@
+namespace DORRAVEL.Models.Device
+{
+	public enum DowngradeLevel
+	{
+		None,
+		Firmware,
+		Platform,
+		EReserved8,
+		Default = None,
+		Eeprom = Firmware,
+		Voyageur = Firmware,
+		EReserved4 = Firmware,
+		FixedFeatures = Platform,
+		Symphony = Platform,
+	}
+}

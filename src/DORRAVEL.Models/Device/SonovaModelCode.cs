@@ -1,0 +1,6 @@
+namespace DORRAVEL.Models.Device
+{
+	public enum SonovaModelCode
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace DORRAVEL.Models
+{
+	public interface IModel
+	{
+	}
+}
