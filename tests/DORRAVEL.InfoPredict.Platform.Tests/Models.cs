@@ -1,5 +1,4 @@
 using System;
-using DORRAVEL.InfoPredict.Platform;
 using DORRAVEL.Models.Device;
 using DynamicHearing.Eulear.EulearApi;
 using DynamicHearing.Eulear.EulearApi.PropertyItems;
