@@ -222,6 +222,8 @@ namespace DORRAVEL.InfoPredict.Platform.Tests
 				facett.CurrentClosestPreset(Reported(McadmPropertyItemIds.McadmModule, DdmModeChoice.FixedDirectionalMic, PolarPatternChoice.OmniDirectional, PolarPatternChoice.HyperCardioid, 40), ProgramCode.Everyday));
 			Assert.Equal(new InputModuleData(false, InputModePresets.DdmMode, PolarPattern.SuperCardioid, OmniThreshold.SpeechInNoise),
 				facett.CurrentClosestPreset(Reported(DdmPropertyItemIds.DdmModule, DdmModeChoice.AdaptiveDirectionalMic, PolarPatternChoice.Cardioid, PolarPatternChoice.Cardioid, 47), ProgramCode.Everyday));
+			Assert.Equal(new InputModuleData(false, InputModePresets.FrontMicMode, PolarPattern.SuperCardioid, OmniThreshold.SpeechInNoise),
+				facett.CurrentClosestPreset(Reported("FrontMicModule", DdmModeChoice.AdaptiveDirectionalMic, PolarPatternChoice.Cardioid, PolarPatternChoice.Cardioid, 47), ProgramCode.Everyday));
 			Assert.Equal(new InputModuleData(false, InputModePresets.RearMicMode, PolarPattern.SuperCardioid, null),
 				Unique1Defaults.InputModule.CurrentClosestPreset(Reported("RearMicModule", DdmModeChoice.AdaptiveDirectionalMic, PolarPatternChoice.Cardioid, PolarPatternChoice.Cardioid, 47), ProgramCode.Everyday));
 		}

@@ -66,6 +66,7 @@ namespace DORRAVEL.InfoPredict.Platform.Tests
 			Assert.Equal(DowngradeLevel.Firmware, lof.DowngradeLevel);
 			Assert.Equal(new[] { MarketingModel.Lof_32, MarketingModel.LifeStyle, MarketingModel.Ibpl_1 }, lof.AvailableAlternateModels);
 			Assert.Equal(ZenvarelModelCode.Twist, lof.GetSuggestedModel(MarketingModel.TwistPl, TubeFamily.Hf));
+			Assert.Equal(new[] { TubeFamily.EarHook }, Zenvarel(ZenvarelModelCode.UNIQUE_2).SupportedTubeFamilies);
 		}
 
 		[Theory]

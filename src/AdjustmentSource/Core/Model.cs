@@ -157,7 +157,6 @@ namespace DORRAVEL.InfoPredict.Platform
 		private static readonly TubeFamily[] EarmouldTubeFamily = new[]
 		{
 			TubeFamily.EarHook,
-			TubeFamily.LegacyTube,
 		};
 
 		private static readonly IEnumerable<TubeFamily> SpeakerInEarTubeFamily =

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using DORRAVEL.Models.Fitting;
 using DORRAVEL.InfoPredict.Platform;
@@ -69,7 +70,7 @@ namespace DORRAVEL.InfoPredict.Defaults
 			presetDefaults.Select(kv => new KeyValuePair<T2, decimal>(
 				key: kv.Key,
 				value: Math.Abs(decimal.Parse(
-					kv.Value.First(prop => prop.Key == propertyName).Value
+					kv.Value.First(prop => prop.Key == propertyName).Value, CultureInfo.InvariantCulture
 				) - currentPropertyValue)
 			)).Aggregate((prev, cur) => cur.Value < prev.Value ? cur : prev).Key;
 

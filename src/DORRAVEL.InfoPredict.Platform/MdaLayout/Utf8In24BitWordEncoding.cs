@@ -111,6 +111,11 @@ namespace DORRAVEL.InfoPredict.Platform.MdaLayout
                 throw new ArgumentNullException(nameof(bytes));
             }
 
+            if (byteCount == 0)
+            {
+                return 0;
+            }
+
             (var utf8, var size) = GetBytesUtf8(bytes, byteIndex, byteCount);
             return innerEncoding.GetChars(utf8, 0, size, chars, charIndex);
         }

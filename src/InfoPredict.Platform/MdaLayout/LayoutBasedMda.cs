@@ -265,7 +265,7 @@ namespace DORRAVEL.InfoPredict.Platform.MdaLayout
         private int? GetHearingLevel(MdaDataSlot slot)
         {
             var value = GetIntegerValue(slot, TypicalEndianness);
-            return value == HearingLevelNoData ? null : (int?)hearingLevelRange.Clamp(value);
+            return value == HearingLevelNoData ? null : (int?)hearingLevelRange.Clamp(slot.LengthBytes == 1 ? (sbyte)value : value);
         }
 
         private void SetHearingLevel(MdaDataSlot slot, int? value, int key)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -45,7 +46,7 @@ namespace DORRAVEL.InfoPredict.Defaults
 
 		private static readonly Assembly ParentAssembly = typeof(EulearDefaults).GetTypeInfo().Assembly;
 
-		private static Dictionary<string, IEnumerable<Dfbk>> fileCache = new Dictionary<string, IEnumerable<Dfbk>>();
+		private static ConcurrentDictionary<string, IEnumerable<Dfbk>> fileCache = new ConcurrentDictionary<string, IEnumerable<Dfbk>>();
 
 		private static IEnumerable<string> GetUncommentedStringsFromFile(string fileName)
 		{
@@ -73,7 +74,7 @@ namespace DORRAVEL.InfoPredict.Defaults
 
 		private const string RootResourcePath = "DORRAVEL.InfoPredict.Platform.Defaults.Data";
 
-		private static IEnumerable<string> IgnoreProperties { get; } = GetUncommentedStringsFromFile($"{RootResourcePath}.Ignore.Global.txt").ToList();
+		private static IEnumerable<string> IgnoreProperties { get; } = GetUncommentedStringsFromFile($"{RootResourcePath}.Ignore.Global.txt").Select(p => p.Trim()).ToList();
 
 		internal static IEnumerable<string> GetDefaultMda(int mdaNumber) =>
 			GetUncommentedStringsFromFile($"{RootResourcePath}.Mda.model{mdaNumber}.txt");
@@ -110,7 +111,7 @@ namespace DORRAVEL.InfoPredict.Defaults
 					return false;
 				}
 			}
-			return true;
+			return split.Length == 1 ? offset == input.Length : input.EndsWith(split[split.Length - 1]);
 		}
 	}
 }

@@ -368,7 +368,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
                     break;
                 case ProgramCode.QuickSet:
                     {
-                        pattern = SupportsMcadmAndTelecoilFilter ? PolarPattern.HyperCardioid : PolarPattern.TheatreHyperCardioid;
+                        pattern = SupportsMcadmAndTelecoilFilter ? PolarPattern.TheatreHyperCardioid : PolarPattern.HyperCardioid;
                         isFixed = false;
                     }
                     break;
@@ -485,7 +485,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
                     OmniThreshold? omniThreshold = SupportsMcadmAndTelecoilFilter ?
                         (OmniThreshold?)OmniThresholdForChoice(dataRoot[McadmChannelsOmniThreshold1].GetDecimal()) : null;
 
-                    if (SupportsMcadmAndTelecoilFilter && (inputMode.Value == InputModePresets.McadmMode || inputMode.Value != InputModePresets.DdmMode))
+                    if (SupportsMcadmAndTelecoilFilter && (inputMode.Value == InputModePresets.McadmMode || inputMode.Value == InputModePresets.MixedMode))
                     {
                         bool isMixedMode = IsAdaptiveForMode((dataRoot[McadmModeKey].ValueAsString()));
                         PolarPattern mixedModePolarPattern0 = FixedPolarPatternForChoice(dataRoot[McadmPolarPatternIdentifier0].ValueAsString());
