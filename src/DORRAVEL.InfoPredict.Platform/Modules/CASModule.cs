@@ -1,21 +1,71 @@
+using DORRAVEL.InfoPredict.Defaults;
+using DORRAVEL.Models.Device;
+using DORRAVEL.Models.Fitting;
+using DynamicHearing.Eulear.EulearApi;
+using System;
+using System.Collections.Generic;
+
 namespace DORRAVEL.InfoPredict.Platform.Modules
 {
-	internal enum CASModuleSupport
-	{
-		MinGainEnabled,
-		MinGainDisabled,
-		FixedGainEnabled,
-		FixedGainDisabled,
-		Amplifier3Module,
-		Adro32Bin,
-		Adro64Bin,
-		AdroEzairo,
-		AdroEzairo64Bin64Channel,
-		AdroEzairo64Bin32Channel,
-		AdroEzairo128Bin96Channel,
-		Sonite64Bin64Channel,
-		Sonite64Bin32Channel,
-		AdroEzairo64BinWapNoiseLevel,
-		AdroEzairo128BinWapNoiseLevel,
-	}
+    internal class CASModule : Module<CASModuleSupport, ProgramCode>, IProgramModule
+    {
+        private static readonly System.Version Three_One_Twelve = new System.Version(3, 1, 12);
+        internal CASModule(Model model) : base(model) { }
+
+        internal override IEnumerable<CASModuleSupport> GetFeaturesForCondition(ProgramCode argument)
+        {
+            if (this.Model.DspPlatform == HearingAidPlatform.EmblemOrEmbody)
+            {
+                var isAmplifier3 = Model.FirmwareVersion >= Three_One_Twelve
+                            && Model.Manufacturer == Manufacturer.DORRAVEL
+                            && Model.MarketingModel != MarketingModel.ITCIIOOSV_396218;
+                if (!isAmplifier3)
+                {
+                    yield return CASModuleSupport.FixedGainDisabled;
+                    yield return CASModuleSupport.MinGainEnabled;
+                }
+
+                var expectedChannelCount = (Model.MarketingModel, Model.FftBinCount) switch
+                {
+                    (MarketingModel.BTEV_330682, _) => 32,
+                    (MarketingModel.ITCIIOOSV_396218, _) => 96,
+                    (_, int count) => count,
+                };
+                
+                var (infoPredictFeature, channelSupport) = 
+                (isAmplifier3, expectedChannelCount) switch
+                {
+                    (false, 32) => (CASModuleSupport.AdroEzairo, CASModuleSupport.AdroEzairo64Bin32Channel),
+                    (false, 64) => (CASModuleSupport.AdroEzairo, CASModuleSupport.AdroEzairo64Bin64Channel),
+                    (false, 96) => (CASModuleSupport.AdroEzairo, CASModuleSupport.AdroEzairo128Bin96Channel),
+                    (true, 32) => (CASModuleSupport.Amplifier3Module, CASModuleSupport.Sonite64Bin32Channel),
+                    (true, 64) => (CASModuleSupport.Amplifier3Module, CASModuleSupport.Sonite64Bin64Channel),
+                    _ => throw new NotSupportedException("No suitable CAS properties or channel layout found"),
+                };
+                yield return infoPredictFeature;
+                yield return channelSupport;
+
+                var wap = (isAmplifier3, Model.FftBinCount) switch
+                {
+                    (false, 64) => CASModuleSupport.AdroEzairo64BinWapNoiseLevel,
+                    (false, 128) => CASModuleSupport.AdroEzairo128BinWapNoiseLevel,
+                    _ => default(CASModuleSupport?)
+                };
+                if (wap is not null)
+                {
+                    yield return wap.Value;
+                }
+            }
+            else if (Model.FftBinCount == 64)
+            {
+                yield return CASModuleSupport.Adro64Bin;
+            }
+            else if (Model.FftBinCount == 32)
+            {
+                yield return CASModuleSupport.Adro32Bin;
+            }
+        }
+
+        
+    }
 }

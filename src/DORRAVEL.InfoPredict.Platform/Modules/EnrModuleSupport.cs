@@ -1,0 +1,31 @@
+namespace DORRAVEL.InfoPredict.Platform.Modules
+{
+	internal enum EnrModuleSupport
+	{
+		EnrModule,
+		EnrModuleEnabled,
+		EnrModuleDisabled,
+		EnrPresetMaxAttenuationLow,
+		EnrPresetMaxAttenuationMedium,
+		EnrPresetMaxAttenuationHigh,
+		EnrPresetMaxAttenuationVeryHigh,
+		EnrPresetMaxAttenuationExtreme,
+		EnrChannelsWolverine32BinsVoyageur,
+		EnrChannelsWolverine32BinsSymphony,
+		EnrChannelsWolverine64Bins,
+		EnrChannelsEzairo,
+		EnrChannelsEzairo128,
+		EnrExpansionTransitionRatio1_0,
+		EnrNormalNoiseReductionExpansionTransitionRatio,
+		EnrZingNoiseReductionExpansionTransitionRatio,
+		EnrUpperNoiseThresholdEzairo,
+		EnrNoiseThresholdEzairo,
+		EnrNoiseThresholdNoiseProgramOpusFacett,
+		EnrNoiseThresholdWolverineSymphony,
+		EnrNoiseThresholdWolverineVoyageur,
+		EnrSASFSingle,
+		EnrSASFMultipleEzairo,
+		EnrSASFMultipleWolverineSymphony,
+		EnrSASFMultipleWolverineVoyageur,
+	}
+}

@@ -1,0 +1,10 @@
+namespace DORRAVEL.InfoPredict.Platform.Modules
+{
+	internal enum LoggingModuleSupport
+	{
+		LoggingModule,
+		LoggingModuleEzairo,
+		LoggingModuleZENVAREL,
+		LoggingModuleOmniDirectionalZENVAREL,
+	}
+}

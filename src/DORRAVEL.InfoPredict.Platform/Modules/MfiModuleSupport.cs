@@ -1,0 +1,7 @@
+namespace DORRAVEL.InfoPredict.Platform.Modules
+{
+	internal enum MfiModuleSupport
+	{
+		MFiModule,
+	}
+}

@@ -1,0 +1,8 @@
+namespace DORRAVEL.InfoPredict.Platform.Modules
+{
+	internal enum ProgramConfigModuleSupport
+	{
+		ProgramConfigModule,
+		FlatBatteryProgramConfig,
+	}
+}

@@ -1,0 +1,11 @@
+namespace DORRAVEL.InfoPredict.Platform.Modules
+{
+	internal enum TuneModuleSupport
+	{
+		TunesModule,
+		TunesVolumeWideRange,
+		TunesVolumeLessRange,
+		TunesEzairo,
+		TunesTelecoil,
+	}
+}
