@@ -6,13 +6,13 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 
-using Dfbk = System.Collections.Generic.KeyValuePair<string, string>;
+using PropertyDefault = System.Collections.Generic.KeyValuePair<string, string>;
 
 namespace DORRAVEL.InfoPredict.Defaults
 {
 	internal static class ManifestFileDefaults
 	{
-		internal static IEnumerable<Dfbk> GetPropertiesFromFile(string fileName)
+		internal static IEnumerable<PropertyDefault> GetPropertiesFromFile(string fileName)
 		{
 			if (fileCache.TryGetValue(fileName, out var kvpList))
 			{
@@ -23,12 +23,12 @@ namespace DORRAVEL.InfoPredict.Defaults
 			}
 			else
 			{
-				var cacheList = new List<Dfbk>();
+				var cacheList = new List<PropertyDefault>();
 				foreach (var kvp in GetUncommentedStringsFromFile(fileName).Select(uncommentedPart => {
 					var splitDef = uncommentedPart.Split(':');
 					if (splitDef.Length != 2)
 						throw new InvalidOperationException($"Malformed line \"{uncommentedPart.Substring(0, Math.Min(20, uncommentedPart.Length))}\" in Eulear defaults file {fileName}");
-					return new Dfbk(splitDef[0].Trim(), splitDef[1].Trim());
+					return new PropertyDefault(splitDef[0].Trim(), splitDef[1].Trim());
 				}))
 				{
 					yield return kvp;
@@ -46,7 +46,7 @@ namespace DORRAVEL.InfoPredict.Defaults
 
 		private static readonly Assembly ParentAssembly = typeof(EulearDefaults).GetTypeInfo().Assembly;
 
-		private static ConcurrentDictionary<string, IEnumerable<Dfbk>> fileCache = new ConcurrentDictionary<string, IEnumerable<Dfbk>>();
+		private static ConcurrentDictionary<string, IEnumerable<PropertyDefault>> fileCache = new ConcurrentDictionary<string, IEnumerable<PropertyDefault>>();
 
 		private static IEnumerable<string> GetUncommentedStringsFromFile(string fileName)
 		{

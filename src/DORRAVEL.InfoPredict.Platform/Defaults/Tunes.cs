@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Dfbk = System.Collections.Generic.KeyValuePair<string, string>;
+using PropertyDefault = System.Collections.Generic.KeyValuePair<string, string>;
 
 namespace DORRAVEL.InfoPredict.Defaults
 {
@@ -40,15 +40,15 @@ namespace DORRAVEL.InfoPredict.Defaults
 				throw new ArgumentException("Tune note level values must be within the interval [0, 150]");
 		}
 
-		private static Dfbk WithLevel(Dfbk original, string levelString)
+		private static PropertyDefault WithLevel(PropertyDefault original, string levelString)
 		{
 			if (original.Value != "0" && original.Key.EndsWith(".Level_dB"))
-				return new Dfbk(original.Key, levelString);
+				return new PropertyDefault(original.Key, levelString);
 			else
 				return original;
 		}
 
-		private static Dfbk SetCustomId(Dfbk original, int level)
+		private static PropertyDefault SetCustomId(PropertyDefault original, int level)
 		{
 			if (!original.Key.EndsWith(".CustomId"))
 				return original;
@@ -57,10 +57,10 @@ namespace DORRAVEL.InfoPredict.Defaults
 			if (idAndLevel.Item1 == TuneCustomId.Unknown)
 				return original;
 
-			return new Dfbk(original.Key, GetCustomIdentifier(idAndLevel.Item1, level).ToString());
+			return new PropertyDefault(original.Key, GetCustomIdentifier(idAndLevel.Item1, level).ToString());
 		}
 
-		public static IEnumerable<Dfbk> GetDefaultTunesWithLevel(IEnumerable<Dfbk> original, int level_dBSPL)
+		public static IEnumerable<PropertyDefault> GetDefaultTunesWithLevel(IEnumerable<PropertyDefault> original, int level_dBSPL)
 		{
 			var levelString = level_dBSPL.ToString();
 			return original.Select(kv => WithLevel(SetCustomId(kv, level_dBSPL), levelString));

@@ -14,7 +14,7 @@ namespace DORRAVEL.InfoPredict.Platform.MdaLayout
         private readonly bool isInt16;
 
         public MdaDictionary(MdaDataSlot location, int[] keys, Func<MdaDataSlot, TValue?> getter, Action<MdaDataSlot, TValue, int> setter)
-            : this(location, keys, getter, (u1, u2, key) => setter(u1, u2!.Value, key), false)
+            : this(location, keys, getter, (slot, value, key) => setter(slot, value!.Value, key), false)
         {
         }
 

@@ -81,12 +81,12 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
         }
 
         /// <inheritdoc />
-        protected override IEnumerable<EnrModuleSupport> GetFeaturesForCondition( ProgramCode t1, EnrPresets t2 )
+        protected override IEnumerable<EnrModuleSupport> GetFeaturesForCondition( ProgramCode program, EnrPresets preset )
         {
             if ( !IsModuleExists ) yield break;
-            yield return IsModuleSupported && t2 != EnrPresets.Off ? EnrModuleSupport.EnrModuleEnabled : EnrModuleSupport.EnrModuleDisabled;
+            yield return IsModuleSupported && preset != EnrPresets.Off ? EnrModuleSupport.EnrModuleEnabled : EnrModuleSupport.EnrModuleDisabled;
             yield return EnrModuleSupport.EnrModule;
-            switch ( t2 )
+            switch ( preset )
             {
                 case EnrPresets.Low: yield return EnrModuleSupport.EnrPresetMaxAttenuationLow; break;
                 case EnrPresets.Off:
@@ -96,8 +96,8 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
                 case EnrPresets.Extreme: yield return EnrModuleSupport.EnrPresetMaxAttenuationExtreme; break;
             }
             yield return GetChannelSupportInfo();
-            yield return t1 == ProgramCode.Telecoil && IsDorravelOrSymphony ? EnrModuleSupport.EnrExpansionTransitionRatio1_0 : GetNonTelecoilNoiseReduction();
-            foreach ( var noiseThreshold in GetAllNoiseThresholdSupportInfos( t1 ) ) yield return noiseThreshold;
+            yield return program == ProgramCode.Telecoil && IsDorravelOrSymphony ? EnrModuleSupport.EnrExpansionTransitionRatio1_0 : GetNonTelecoilNoiseReduction();
+            foreach ( var noiseThreshold in GetAllNoiseThresholdSupportInfos( program ) ) yield return noiseThreshold;
             yield return GetSasfSupportInfo();
         }
 

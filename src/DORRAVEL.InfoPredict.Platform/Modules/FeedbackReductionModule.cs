@@ -61,13 +61,13 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
             }
         }
 
-        protected IEnumerable<FeedbackReductionSupport> GetFeaturesForCondition( ProgramCode t1, FeedbackReductionPreset t2 )
+        protected IEnumerable<FeedbackReductionSupport> GetFeaturesForCondition( ProgramCode program, FeedbackReductionPreset preset )
         {
             foreach ( var info in GetBaseAfsSupportInfo() ) yield return info;
             if ( SupportsDfbcAdaptionExponent ) yield return FeedbackReductionSupport.DfbcAdaptationExponent;
-            yield return t2.AfsEnabled ? FeedbackReductionSupport.AfsEnabled : FeedbackReductionSupport.AfsDisabled;
-            yield return t2.DfbcPreset == DfbcPresets.Off ? FeedbackReductionSupport.DfbcDisabled : FeedbackReductionSupport.DfbcEnabled;
-            yield return GetDfbcModeSupportInfo( t2.DfbcPreset );
+            yield return preset.AfsEnabled ? FeedbackReductionSupport.AfsEnabled : FeedbackReductionSupport.AfsDisabled;
+            yield return preset.DfbcPreset == DfbcPresets.Off ? FeedbackReductionSupport.DfbcDisabled : FeedbackReductionSupport.DfbcEnabled;
+            yield return GetDfbcModeSupportInfo( preset.DfbcPreset );
         }
 
         #region IProgramModule Interface
@@ -91,8 +91,8 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
 
         #region Commands
 
-        public IEnumerable<KeyValuePair<string, string>> GetDefaults( ProgramCode t1, FeedbackReductionPreset t2 ) =>
-            GetFeaturesForCondition( t1, t2 ).SelectMany( GetDefaultsForFeature );
+        public IEnumerable<KeyValuePair<string, string>> GetDefaults( ProgramCode program, FeedbackReductionPreset preset ) =>
+            GetFeaturesForCondition( program, preset ).SelectMany( GetDefaultsForFeature );
 
         public IEnumerable<KeyValuePair<string, string>> GetDefaults( ProgramCode program ) =>
             GetFeaturesForCondition( program, GetDefaultPreset( program ) ).SelectMany( GetDefaultsForFeature );

@@ -22,13 +22,13 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
 
         public override bool IsModuleSupported => IsModuleExists && Model.DowngradeLevel != Models.Device.DowngradeLevel.EReserved4;
 
-        protected override IEnumerable<IssModuleSupport> GetFeaturesForCondition(ProgramCode t1, IssPresets t2)
+        protected override IEnumerable<IssModuleSupport> GetFeaturesForCondition(ProgramCode program, IssPresets preset)
         {
             if (!IsModuleExists)
                 yield break;
-            yield return IsModuleSupported && t2 != IssPresets.Off ? IssModuleSupport.IssModuleEnabled : IssModuleSupport.IssModuleDisabled;
+            yield return IsModuleSupported && preset != IssPresets.Off ? IssModuleSupport.IssModuleEnabled : IssModuleSupport.IssModuleDisabled;
 
-            switch (t2)
+            switch (preset)
             {
                 case IssPresets.Medium:
                     yield return IssModuleSupport.IssPresetMedium;

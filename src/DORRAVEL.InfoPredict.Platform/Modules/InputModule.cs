@@ -16,9 +16,9 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
 {
     internal class InputModule : Module<InputModuleSupport>, IProgramModule<InputModuleData>
     {
-        public IEnumerable<KeyValuePair<string, string>> GetDefaults(ProgramCode t1, InputModuleData t2)
+        public IEnumerable<KeyValuePair<string, string>> GetDefaults(ProgramCode program, InputModuleData preset)
         {
-            return GetFeaturesForCondition(t1, t2).
+            return GetFeaturesForCondition(program, preset).
                 SelectMany(GetDefaultsForFeature);
         }
 

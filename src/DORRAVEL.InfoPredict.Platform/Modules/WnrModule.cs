@@ -74,17 +74,17 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
             }
         }
 
-        protected override IEnumerable<WnrModuleSupport> GetFeaturesForCondition(ProgramCode t1, WnrPresets t2)
+        protected override IEnumerable<WnrModuleSupport> GetFeaturesForCondition(ProgramCode program, WnrPresets preset)
         {
             if (!this.IsModuleAvailable)
                 yield break;
 
-            yield return this.IsModuleSupported && t2 != WnrPresets.Off ? WnrModuleSupport.WnrModuleEnabled : WnrModuleSupport.WnrModuleDisabled;
+            yield return this.IsModuleSupported && preset != WnrPresets.Off ? WnrModuleSupport.WnrModuleEnabled : WnrModuleSupport.WnrModuleDisabled;
 
             if (this.Model.DspPlatform == HearingAidPlatform.Ezairo)
                 yield return WnrModuleSupport.DualMicThreshold;
 
-            switch (t2)
+            switch (preset)
             {
                 case WnrPresets.VeryWeak:
                     yield return WnrModuleSupport.WnrPresetVeryWeak;
