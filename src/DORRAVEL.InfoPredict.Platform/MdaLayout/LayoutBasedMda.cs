@@ -25,9 +25,9 @@ namespace DORRAVEL.InfoPredict.Platform.MdaLayout
         internal const int HearingLevelNoData = 0xFF;
         internal static readonly int[] MdaFrequencies = { 125, 250, 500, 750, 1000, 1500, 2000, 3000, 4000, 6000 };
 
-        internal const int HearingLevelMinumum_dBHL = -10;
+        internal const int HearingLevelMinimum_dBHL = -10;
         internal const int HearingLevelMaximum_dBHL = 120;
-        internal static readonly Range<int> hearingLevelRange = Range.Create(HearingLevelMinumum_dBHL, HearingLevelMaximum_dBHL);
+        internal static readonly Range<int> hearingLevelRange = Range.Create(HearingLevelMinimum_dBHL, HearingLevelMaximum_dBHL);
 
         private readonly Lazy<MdaDictionary<int>> hearingThresholdLevels;
         private readonly Lazy<MdaDictionary<int>> boneConductionLevels;
@@ -251,9 +251,9 @@ namespace DORRAVEL.InfoPredict.Platform.MdaLayout
 
         protected LayoutBasedMda(IList<byte> data, int programsCount) : base(data)
         {
-            hearingThresholdLevels = new Lazy<MdaDictionary<int>>(() => InitialseHearingDictionary(MdaToken.HTL));
-            boneConductionLevels = new Lazy<MdaDictionary<int>>(() => InitialseHearingDictionary(MdaToken.BCL));
-            insituComfortLevels = new Lazy<MdaDictionary<int>>(() => InitialseHearingDictionary(MdaToken.ICL));
+            hearingThresholdLevels = new Lazy<MdaDictionary<int>>(() => InitialiseHearingDictionary(MdaToken.HTL));
+            boneConductionLevels = new Lazy<MdaDictionary<int>>(() => InitialiseHearingDictionary(MdaToken.BCL));
+            insituComfortLevels = new Lazy<MdaDictionary<int>>(() => InitialiseHearingDictionary(MdaToken.ICL));
             programCodes = new Lazy<MdaDictionary<ProgramCode>>(() => InitialiseProgramDictionary(MdaToken.profile, programsCount));
             MdaDataSlot slot;
             if (mdaDataTypes.TryGetValue(MdaToken.RSLProgramNames, out slot))
@@ -273,7 +273,7 @@ namespace DORRAVEL.InfoPredict.Platform.MdaLayout
             SetIntegerValue(slot, value ?? HearingLevelNoData, TypicalEndianness);
         }
 
-        private MdaDictionary<int> InitialseHearingDictionary(MdaToken t)
+        private MdaDictionary<int> InitialiseHearingDictionary(MdaToken t)
         {
             return new MdaDictionary<int>(mdaDataTypes[t], MdaFrequencies, GetHearingLevel, SetHearingLevel, true);
         }

@@ -5,11 +5,11 @@ namespace DORRAVEL.InfoPredict.Platform.MdaLayout
 {
     internal sealed class WolverineHLTMDA : ZenvarelMda
     {
-        private const int MinimumLengthOfWolveringMDA = 0x60;
+        private const int MinimumLengthOfWolverineMDA = 0x60;
 
         public static bool TryGetMDA(IList<byte> mdaData, out WolverineHLTMDA? zenvarelMDA)
         {
-            if (mdaData.Count >= MinimumLengthOfWolveringMDA)
+            if (mdaData.Count >= MinimumLengthOfWolverineMDA)
             {
                 zenvarelMDA = new WolverineHLTMDA(mdaData);
                 return true;

@@ -32,7 +32,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
                     (_, int count) => count,
                 };
                 
-                var (infoPredictFeature, channelSupport) = 
+                var (moduleSupport, channelSupport) = 
                 (isAmplifier3, expectedChannelCount) switch
                 {
                     (false, 32) => (CASModuleSupport.AdroEzairo, CASModuleSupport.AdroEzairo64Bin32Channel),
@@ -42,18 +42,18 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
                     (true, 64) => (CASModuleSupport.Amplifier3Module, CASModuleSupport.Sonite64Bin64Channel),
                     _ => throw new NotSupportedException("No suitable CAS properties or channel layout found"),
                 };
-                yield return infoPredictFeature;
+                yield return moduleSupport;
                 yield return channelSupport;
 
-                var wap = (isAmplifier3, Model.FftBinCount) switch
+                var wapNoiseLevel = (isAmplifier3, Model.FftBinCount) switch
                 {
                     (false, 64) => CASModuleSupport.AdroEzairo64BinWapNoiseLevel,
                     (false, 128) => CASModuleSupport.AdroEzairo128BinWapNoiseLevel,
                     _ => default(CASModuleSupport?)
                 };
-                if (wap is not null)
+                if (wapNoiseLevel is not null)
                 {
-                    yield return wap.Value;
+                    yield return wapNoiseLevel.Value;
                 }
             }
             else if (Model.FftBinCount == 64)

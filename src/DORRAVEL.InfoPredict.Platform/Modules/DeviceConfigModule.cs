@@ -30,7 +30,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
                 {
                     yield return DeviceConfigModuleSupport.BatteryCheckIntervalDORRAVEL;
                 }
-                else if (Model.Manufacturer == Manufacturer.ManufacturerZENVAREL)
+                else if (Model.Manufacturer == Manufacturer.ZENVAREL)
                 {
                     yield return DeviceConfigModuleSupport.BatteryCheckIntervalZENVAREL;
                 }

@@ -20,7 +20,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
 
         private bool IsModuleExists => Model.DspPlatform != HearingAidPlatform.Jaguar;
 
-        public override bool IsModuleSupported => IsModuleExists && Model.DowngradeLevel != Models.Device.DowngradeLevel.EReserved4;
+        public override bool IsModuleSupported => IsModuleExists && Model.DowngradeLevel != Models.Device.DowngradeLevel.Voyageur;
 
         protected override IEnumerable<IssModuleSupport> GetFeaturesForCondition(ProgramCode program, IssPresets preset)
         {

@@ -143,7 +143,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
             if (SupportsMcadmAndTelecoilFilter)
             {
                 yield return InputModuleSupport.McadmCompensatingFreqOmniToFixed;
-                yield return McadmNormalRangeAdaptationTimeConstantReturnValue();
+                yield return GetMcadmAdaptationTimeConstant();
 
                 yield return GetMcadmOmniThreshold(preset);
 
@@ -487,7 +487,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
 
                     if (SupportsMcadmAndTelecoilFilter && (inputMode.Value == InputModePresets.McadmMode || inputMode.Value == InputModePresets.MixedMode))
                     {
-                        bool isMixedMode = IsAdaptiveForMode((dataRoot[McadmModeKey].ValueAsString()));
+                        bool isModeAdaptive = IsAdaptiveForMode((dataRoot[McadmModeKey].ValueAsString()));
                         PolarPattern mixedModePolarPattern0 = FixedPolarPatternForChoice(dataRoot[McadmPolarPatternIdentifier0].ValueAsString());
                         PolarPattern mixedModePolarPattern1 = FixedPolarPatternForChoice(dataRoot[McadmPolarPatternIdentifier1].ValueAsString());
 
@@ -496,7 +496,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
                             mixedModePolarPattern0 == PolarPattern.OmniDirectional &&
                             mixedModePolarPattern1 == PolarPattern.HyperCardioid;
                         PolarPattern outValue = status ? PolarPattern.TheatreHyperCardioid : mixedModePolarPattern1;
-                        return new InputModuleData(isMixedMode, inputMode.Value, outValue, omniThreshold);
+                        return new InputModuleData(isModeAdaptive, inputMode.Value, outValue, omniThreshold);
                     }
                     else
                     {
@@ -630,7 +630,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
 
         #endregion
 
-        private InputModuleSupport McadmNormalRangeAdaptationTimeConstantReturnValue()
+        private InputModuleSupport GetMcadmAdaptationTimeConstant()
         {
             if (Model.DorravelCode == DorravelModelCode.Spirit && Model.FirmwareVersion >= Four_One_Seven)
             {

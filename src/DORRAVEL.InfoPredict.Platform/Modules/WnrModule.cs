@@ -35,7 +35,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
 
         internal static bool IsWnrSupported(Model model)
         {
-            return IsWnrExists(model) && model.DowngradeLevel != Models.Device.DowngradeLevel.EReserved4;
+            return IsWnrExists(model) && model.DowngradeLevel != Models.Device.DowngradeLevel.Voyageur;
         }
 
         private bool IsModuleAvailable => IsWnrExists(Model);

@@ -9,7 +9,6 @@ namespace DORRAVEL.Models.Device
 		Default = None,
 		Eeprom = Firmware,
 		Voyageur = Firmware,
-		EReserved4 = Firmware,
 		FixedFeatures = Platform,
 		Symphony = Platform,
 	}

@@ -11,6 +11,5 @@ namespace DORRAVEL.Models.Device
 		PhonakSoláris = DORRAVEL,
 		Bernafon = ZENVAREL,
 		Unitron = ZENVAREL,
-		ManufacturerZENVAREL = ZENVAREL,
 	}
 }
