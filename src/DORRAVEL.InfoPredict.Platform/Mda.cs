@@ -86,7 +86,7 @@ namespace DORRAVEL.InfoPredict.Platform
                 }
             }
 
-            if ((int)model.Manufacturer == 3002)
+            if (model.Manufacturer == Manufacturer.DORRAVEL)
             {
                 return GetDefault(model.DorravelCode.Value);
             }
@@ -102,8 +102,7 @@ namespace DORRAVEL.InfoPredict.Platform
                 throw new ArgumentException($"Could not find the default MDA for {zenvarelModel}");
             }
 
-            Mda mda = FromBytes(bytes.Select(byte.Parse).ToList());
-            return mda;
+            return FromBytes(bytes.Select(byte.Parse).ToList());
         }
 
         public static Mda GetDefault(DorravelModelCode dorravelModel)
@@ -114,8 +113,7 @@ namespace DORRAVEL.InfoPredict.Platform
                 throw new ArgumentException($"Could not find the default MDA for {dorravelModel}");
             }
 
-            Mda mda = FromBytes(bytes.Select(byte.Parse).ToList());
-            return mda;
+            return FromBytes(bytes.Select(byte.Parse).ToList());
         }
 
 

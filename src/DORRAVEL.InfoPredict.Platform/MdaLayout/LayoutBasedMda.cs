@@ -381,7 +381,7 @@ namespace DORRAVEL.InfoPredict.Platform.MdaLayout
         public override int LoudnessBalancingCount
         {
             get { return GetIntegerValue(mdaDataTypes[MdaToken.loudnessBalancingCounter], TypicalEndianness); }
-            set { SetIntegerValue(mdaDataTypes[MdaToken.loudnessBalancingCounter], (short)value, TypicalEndianness); }
+            set { SetIntegerValue(mdaDataTypes[MdaToken.loudnessBalancingCounter], value, TypicalEndianness); }
         }
 
         public override ZenvarelModelCode Model
@@ -405,7 +405,7 @@ namespace DORRAVEL.InfoPredict.Platform.MdaLayout
             }
             set
             {
-                SetIntegerValue(mdaDataTypes[MdaToken.tubeType], (short)value.TubeId, TypicalEndianness);
+                SetIntegerValue(mdaDataTypes[MdaToken.tubeType], value.TubeId, TypicalEndianness);
             }
         }
 

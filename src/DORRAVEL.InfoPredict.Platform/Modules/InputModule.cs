@@ -156,8 +156,8 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
                 //The marketing models are 265146 (FACETT) and 396218 (HARMONY)
                 if (SupportsMcadmMicDelay)
                 {
-                    if ((int)Model.MarketingModel == 265146) { yield return InputModuleSupport.McadmMicDelayFacett; }
-                    if ((int)Model.MarketingModel == 396218) { yield return InputModuleSupport.McadmMicDelayHarmony; }
+                    if (Model.MarketingModel == MarketingModel.Lillian) { yield return InputModuleSupport.McadmMicDelayFacett; }
+                    if (Model.MarketingModel == MarketingModel.Harmony) { yield return InputModuleSupport.McadmMicDelayHarmony; }
                 }
 
             }
@@ -373,7 +373,7 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
                     }
                     break;
                 case ProgramCode.Osse:
-                    omniThreshold = SupportsMcadmAndTelecoilFilter ? OmniThreshold.SpeechInNoise : (OmniThreshold?)null;
+                    omniThreshold = SupportsMcadmAndTelecoilFilter ? OmniThreshold.SpeechInNoise : null;
                     break;
                 case ProgramCode.QuickSetFront:
                     preset = InputModePresets.McadmMode;
@@ -483,24 +483,24 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
                 if (inputMode.HasValue)
                 {
                     OmniThreshold? omniThreshold = SupportsMcadmAndTelecoilFilter ?
-                        (OmniThreshold?)OmniThresholdForChoice(dataRoot[McadmChannelsOmniThreshold1].GetDecimal()) : null;
+                        OmniThresholdForChoice(dataRoot[McadmChannelsOmniThreshold1].GetDecimal()) : null;
 
                     if (SupportsMcadmAndTelecoilFilter && (inputMode.Value == InputModePresets.McadmMode || inputMode.Value == InputModePresets.MixedMode))
                     {
-                        bool isModeAdaptive = IsAdaptiveForMode((dataRoot[McadmModeKey].ValueAsString()));
+                        bool isModeAdaptive = IsAdaptiveForMode(dataRoot[McadmModeKey].ValueAsString());
                         PolarPattern mixedModePolarPattern0 = FixedPolarPatternForChoice(dataRoot[McadmPolarPatternIdentifier0].ValueAsString());
                         PolarPattern mixedModePolarPattern1 = FixedPolarPatternForChoice(dataRoot[McadmPolarPatternIdentifier1].ValueAsString());
 
                         //An omni channel 0 combined with a hypercardioid channel 1 is reported as TheatreHyperCardioid.
-                        bool status = mixedModePolarPattern0 != mixedModePolarPattern1 &&
+                        bool isTheatreHyperCardioid = mixedModePolarPattern0 != mixedModePolarPattern1 &&
                             mixedModePolarPattern0 == PolarPattern.OmniDirectional &&
                             mixedModePolarPattern1 == PolarPattern.HyperCardioid;
-                        PolarPattern outValue = status ? PolarPattern.TheatreHyperCardioid : mixedModePolarPattern1;
-                        return new InputModuleData(isModeAdaptive, inputMode.Value, outValue, omniThreshold);
+                        return new InputModuleData(isModeAdaptive, inputMode.Value,
+                            isTheatreHyperCardioid ? PolarPattern.TheatreHyperCardioid : mixedModePolarPattern1, omniThreshold);
                     }
                     else
                     {
-                        bool isModeAdaptive = IsAdaptiveForMode((dataRoot[DDMModeKey].ValueAsString()));
+                        bool isModeAdaptive = IsAdaptiveForMode(dataRoot[DDMModeKey].ValueAsString());
                         PolarPattern ddmModePolarPattern = FixedPolarPatternForChoice(dataRoot[DdmPolarPatternIdentifier].ValueAsString());
 
                         return new InputModuleData(isModeAdaptive, inputMode.Value, ddmModePolarPattern,
@@ -525,15 +525,15 @@ namespace DORRAVEL.InfoPredict.Platform.Modules
         {
             if (inputModeChoiceIdentifier != null)
             {
-                if (inputModeChoiceIdentifier.Equals(DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.DDM.DdmPropertyItemIds.DdmModule))
+                if (inputModeChoiceIdentifier.Equals(DdmPropertyItemIds.DdmModule))
                 {
                     return InputModePresets.DdmMode;
                 }
-                else if (inputModeChoiceIdentifier.Equals(DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.Framework.StandardPropertyItemIds.FrontMicModule))
+                else if (inputModeChoiceIdentifier.Equals(StandardPropertyItemIds.FrontMicModule))
                 {
                     return InputModePresets.FrontMicMode;
                 }
-                else if (inputModeChoiceIdentifier.Equals(DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.MCADM.McadmPropertyItemIds.McadmModule))
+                else if (inputModeChoiceIdentifier.Equals(McadmPropertyItemIds.McadmModule))
                 {
                     return InputModePresets.McadmMode;
                 }
